@@ -184,6 +184,7 @@ namespace GeoTagRemover
                         {
                             string message = ex.InnerException == null ? ex.Message : ex.InnerException.Message;
                             Trace.WriteLine(message);
+                            MsgBox.Show(message, System.Drawing.SystemIcons.Error);
                         }));
             }
         }

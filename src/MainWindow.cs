@@ -128,8 +128,6 @@ namespace GeoTagRemover
 
             this.SaveSettings();
 
-            Visibility = Visibility.Hidden;
-
             if (WorkerBusy)
             {
                 // cancel worker
@@ -142,6 +140,8 @@ namespace GeoTagRemover
                 if (ProgressIndicator.IsVisible)
                     e.Cancel = true;
             }
+
+            Visibility = Visibility.Hidden;
 
             base.OnClosing(e);
         }
@@ -217,7 +217,7 @@ namespace GeoTagRemover
 
             worker = new BackgroundWorker();
 
-            worker.DoWork += delegate
+            worker.DoWork += delegate(object workSender, DoWorkEventArgs workArgs)
             {
                 try
                 {
@@ -231,6 +231,9 @@ namespace GeoTagRemover
 
                     foreach (var fileJPG in files)
                     {
+                        if (((BackgroundWorker)workSender).CancellationPending)
+                            return;
+
                         if (AWhileDefinetlyAnErrorOccured)
                             break;
 
@@ -264,7 +267,10 @@ namespace GeoTagRemover
                     Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                                       (forms.MethodInvoker)delegate
                                       {
-                                          DisplayFilesList(files);
+                                          if (Cancelled)
+                                              Close();
+                                          else
+                                              DisplayFilesList(files);
                                       }
                                       );
 
@@ -354,7 +360,12 @@ namespace GeoTagRemover
                 {
                     sFilesList = "No images found...";
                 }
-                else if (0 == nTotalOkProcessed)
+                else if (0 == nTotalOkProcessed && 0 == nReadingErrFiles)
+                {
+                    sFilesList = (1 == nTotalFiles) ? "The only file has no GeoTag."
+                    : string.Format("None of the {0} files has GeoTag.", nTotalFiles);
+                }
+                else if (nTotalFiles == nReadingErrFiles)
                 {
                     sFilesList = (1 == nTotalFiles) ? "The only file was not processed correctly.Because of unexpected error." 
                     : string.Format("All {0} files could NOT be processed correctly.Because of unexpected error.", nTotalFiles);
@@ -447,7 +458,10 @@ namespace GeoTagRemover
             if (Directory.GetDirectoryRoot(nTempFile) == Directory.GetDirectoryRoot(fileJPG))
                 Directory.Move(nTempFile, fileJPG);
             else
+            {
                 File.Copy(nTempFile, fileJPG, true);
+                File.Delete(nTempFile);
+            }
             
             return true;
 
