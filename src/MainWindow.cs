@@ -19,7 +19,7 @@ namespace GeoTagRemover
 {
     public partial class MainWindow : Window
     {
-        string nFolder;
+        string BackupFolder;
 
         BackgroundWorker worker;
 
@@ -31,7 +31,7 @@ namespace GeoTagRemover
         List<string> FilesProcessed;    // List of file processed
         List<string> ErrReadingFiles;   // List of file reading error file
 
-        bool AWhileDefinetlyAnErrorOccured;
+        bool Stopped;
 
         public MainWindow()
         {
@@ -41,11 +41,11 @@ namespace GeoTagRemover
             {
                 // display version number in welcome screen
 
-                var p1 = LogParagraph.ContentStart;
-                var p2 = p1.GetPositionAtOffset(Title.Length + 6);
-                var p3 = p1.GetPositionAtOffset(Title.Length + 17);
-                var rV = new TextRange(p2, p3);
-                rV.Text = rV.Text.Replace("RRVER",
+                var paragraphStart = LogParagraph.ContentStart;
+                var versionStart = paragraphStart.GetPositionAtOffset(Title.Length + 6);
+                var versionEnd = paragraphStart.GetPositionAtOffset(Title.Length + 17);
+                var versionRange = new TextRange(versionStart, versionEnd);
+                versionRange.Text = versionRange.Text.Replace("RRVER",
                     FileVersionInfo.GetVersionInfo(
                         Assembly.GetEntryAssembly().Location).ProductVersion);
             };
@@ -183,11 +183,11 @@ namespace GeoTagRemover
             SaveSettings();
 
             // Create a backup folder if it does not exist
-            nFolder = BackupFolderTextBox.Text;
+            BackupFolder = BackupFolderTextBox.Text;
             try
             {
-                if (!Directory.Exists(nFolder))
-                    Directory.CreateDirectory(nFolder);
+                if (!Directory.Exists(BackupFolder))
+                    Directory.CreateDirectory(BackupFolder);
             }
             catch (Exception)
             {
@@ -203,7 +203,7 @@ namespace GeoTagRemover
 
             FilesProcessed.Clear();
             ErrReadingFiles.Clear();
-            AWhileDefinetlyAnErrorOccured = false;
+            Stopped = false;
 
             DisplayWorkingControls();
             
@@ -234,7 +234,7 @@ namespace GeoTagRemover
                         if (((BackgroundWorker)workSender).CancellationPending)
                             return;
 
-                        if (AWhileDefinetlyAnErrorOccured)
+                        if (Stopped)
                             break;
 
                         if (Cancelled)
@@ -277,7 +277,7 @@ namespace GeoTagRemover
                     Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
                                       (forms.MethodInvoker)delegate
                                       {
-                                          if (!AWhileDefinetlyAnErrorOccured)
+                                          if (!Stopped)
                                               LogRichTextBox.Visibility = Visibility.Visible;
                                       }
                                       );
@@ -412,15 +412,15 @@ namespace GeoTagRemover
 
             Bitmap image = new Bitmap(fileJPG);
 
-            int pp0 = image.PropertyItems.Length;
+            int propertyCount = image.PropertyItems.Length;
 
             // remove gps exif data
-            exifShomar(image);
+            RemoveGpsTags(image);
 
-            int pp1 = image.PropertyItems.Length;
+            int remainingPropertyCount = image.PropertyItems.Length;
 
             // Check if the file has gps exif data and save it if it is so
-            if (pp0 == pp1)
+            if (propertyCount == remainingPropertyCount)
             {
                 image.Dispose();
 
@@ -441,7 +441,7 @@ namespace GeoTagRemover
             image.Dispose();
 
             string nExt = Path.GetExtension(fileJPG);
-            string nFileBkp = GetBackupFileName(nFolder, fileJPG);
+            string nFileBkp = GetBackupFileName(BackupFolder, fileJPG);
 
             if (File.Exists(nFileBkp))
             {
@@ -490,7 +490,7 @@ namespace GeoTagRemover
         /// 
         void buttonCancel_Click(object sender, RoutedEventArgs e)
         {
-            AWhileDefinetlyAnErrorOccured = true;
+            Stopped = true;
 
             // cancel worker
             if (worker != null)
@@ -516,7 +516,7 @@ namespace GeoTagRemover
         /// Remove GPS Exif information from image
         /// </summary>
         /// 
-        static void exifShomar(Bitmap img)
+        static void RemoveGpsTags(Bitmap img)
         {
 
             foreach (PropertyItem pitem in img.PropertyItems)
