@@ -40,13 +40,13 @@ namespace GeoTagRemover
             FireUpThisApp(StringDecoder.Decode("")); // App name
         }
 
-        private void FireUpThisApp(string obfAppName)
+        private void FireUpThisApp(string appName)
         {
             // Check if the app is already running.  if so, bring it to the front and exit
             string productName = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).ProductName;
 
             bool createdNew;
-            mutex = new Mutex(true, obfAppName, out createdNew);
+            mutex = new Mutex(true, appName, out createdNew);
             if (createdNew)
             {
                 // Ready to go.  Check for app updates
@@ -62,13 +62,13 @@ namespace GeoTagRemover
             }
             else
             {
-                IntPtr MainWindow;
-                if (IntPtr.Zero != (MainWindow = WinAPI.FindWindowByCaption(IntPtr.Zero, productName)))
+                IntPtr mainWindowHandle;
+                if (IntPtr.Zero != (mainWindowHandle = WinAPI.FindWindowByCaption(IntPtr.Zero, productName)))
                 {
-                    WinAPI.SetForegroundWindow(MainWindow);
-                    if (WinAPI.IsIconic(MainWindow))
+                    WinAPI.SetForegroundWindow(mainWindowHandle);
+                    if (WinAPI.IsIconic(mainWindowHandle))
                     {
-                        WinAPI.ShowWindow(MainWindow, 9);
+                        WinAPI.ShowWindow(mainWindowHandle, 9);
                     }
                 }
 
@@ -117,15 +117,15 @@ namespace GeoTagRemover
             {
                 int iBuild = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).FileBuildPart;
 
-                Hashtable hash = GetLatestProductInfo();
-                if (hash.Count > 0)
+                Hashtable productInfo = GetLatestProductInfo();
+                if (productInfo.Count > 0)
                 {
-                    if (hash[StringDecoder.Decode("gűɪͮѥ")] != null && hash[StringDecoder.Decode("")] != null)
+                    if (productInfo[StringDecoder.Decode("gűɪͮѥ")] != null && productInfo[StringDecoder.Decode("")] != null)
                     {
                         // We've successfully retrieved things, otherwise don't do anything
                         MethodInvoker DownloadNewBuild = null;
 
-                        int iBuildNum = int.Parse((string)hash[StringDecoder.Decode("gűɪͮѥ")]);
+                        int iBuildNum = int.Parse((string)productInfo[StringDecoder.Decode("gűɪͮѥ")]);
                         if (iBuild < iBuildNum)
                         {
                             // Bugger.  Need an update.
@@ -142,7 +142,7 @@ namespace GeoTagRemover
 
                                         // Press on, no matter what.
                                         String sDownloadTo = Path.Combine(tempFolder, productName + StringDecoder.Decode("") + iBuildNum + StringDecoder.Decode(",ĪɆ͚ф"));
-                                        DownloadFile((string)hash[StringDecoder.Decode("")], sDownloadTo);
+                                        DownloadFile((string)productInfo[StringDecoder.Decode("")], sDownloadTo);
                                     }
                                     System.Windows.Application.Current.Shutdown();
 
