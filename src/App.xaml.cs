@@ -25,7 +25,6 @@ namespace GeoTagRemover
         private Mutex mutex;
         private static bool UpdateCheckInProgress;
         private static bool resetSettings;
-        private static DoWorkEventHandler CheckUpdateDelegate;
 
         public static bool ResetSettingsOnExit
         {
@@ -106,7 +105,7 @@ namespace GeoTagRemover
             UpdateCheckInProgress = true;
             BackgroundWorker CheckUpdateWorker = new BackgroundWorker();
 
-            CheckUpdateWorker.DoWork += CheckUpdateDelegate ?? (CheckUpdateDelegate = new DoWorkEventHandler(CheckUpdateWorker_DoWork));
+            CheckUpdateWorker.DoWork += CheckUpdateWorker_DoWork;
 
             CheckUpdateWorker.RunWorkerAsync();
         }
@@ -123,14 +122,12 @@ namespace GeoTagRemover
                     if (productInfo[StringDecoder.Decode("gűɪͮѥ")] != null && productInfo[StringDecoder.Decode("")] != null)
                     {
                         // We've successfully retrieved things, otherwise don't do anything
-                        MethodInvoker DownloadNewBuild = null;
-
                         int iBuildNum = int.Parse((string)productInfo[StringDecoder.Decode("gűɪͮѥ")]);
                         if (iBuild < iBuildNum)
                         {
                             // Bugger.  Need an update.
                             Application.Current.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal,
-                                DownloadNewBuild ?? (DownloadNewBuild = delegate()
+                                (MethodInvoker)delegate()
                                 {
                                     // Alert USER!
                                     string productName = FileVersionInfo.GetVersionInfo(Assembly.GetEntryAssembly().Location).ProductName;
@@ -146,7 +143,7 @@ namespace GeoTagRemover
                                     }
                                     System.Windows.Application.Current.Shutdown();
 
-                                }));
+                                });
                         }
 
                         ((App)Application.Current).IsExpired();
@@ -232,7 +229,6 @@ namespace GeoTagRemover
             }
             catch (Exception)
             {
-                ;
             }
 
             return configSection;

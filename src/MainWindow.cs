@@ -90,9 +90,8 @@ namespace GeoTagRemover
         {
             if (SettingsLoaded)
             {
-                bool b = CustomFolderRadio.IsChecked == true;
                 ImagesFolderTextBox.IsEnabled =
-                    BrowseImagesButton.IsEnabled = b;
+                    BrowseImagesButton.IsEnabled = CustomFolderRadio.IsChecked == true;
 
                 StartButton.Content = (TestRunCheckBox.IsChecked == true) ? "Run Test" : "Remove GeoTag";
             }
@@ -323,13 +322,13 @@ namespace GeoTagRemover
         /// Display Files List
         /// </summary>
         /// 
-        void DisplayFilesList(object files)
+        void DisplayFilesList(string[] files)
         {
             ProgressLabel.Visibility = Visibility.Collapsed;
             ProgressIndicator.Visibility = StopButton.Visibility = Visibility.Collapsed;
             SizeToContent = SizeToContent.WidthAndHeight;
 
-            long nTotalFiles = ((string[])files).LongLength;
+            long nTotalFiles = files.LongLength;
             long nTotalOkProcessed = FilesProcessed.Count;
             long nReadingErrFiles = ErrReadingFiles.Count;
 
@@ -697,7 +696,7 @@ namespace GeoTagRemover
                 MessageBoxResult answer = MsgBox.Show("Reset all settings of " + Title + " and exit ?", System.Drawing.SystemIcons.Question);
                 if (answer == MessageBoxResult.Yes)
                 {
-                    App.ResetSettingsOnExit = answer == MessageBoxResult.Yes;
+                    App.ResetSettingsOnExit = true;
                     Close();
                 }
             }
